@@ -1,0 +1,10 @@
+namespace DOCGEN.Klassen
+{
+    internal class SyndFExcel
+    {
+        public SyndFExcel()
+
+        {
+        }
+    }
+}
