@@ -9,7 +9,6 @@ using static Model.clsConst;
 using System.Linq;
 using VelriFen;
 using Barcoded;
-using Syncfusion.Pdf.Graphics;
 using Os = System.OperatingSystem;
 using System.Drawing;
 

@@ -10,14 +10,11 @@ using EDOKA_Database;
 
 using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
-using Syncfusion.Compression;
 using Syncfusion.XlsIO;
-using Syncfusion.XlsIO.Parser.Biff_Records;
 using Syncfusion.DocToPDFConverter;
 using Syncfusion.Pdf.Parsing;
 using System.Net.Http;
 using Syncfusion.Licensing;
-using Syncfusion.Pdf.Interactive;
 
 namespace DOCGEN
 {
