@@ -116,6 +116,7 @@ namespace DOCGEN.Klassen
                     if (ownerParaIndex > 0 && ow.ChildEntities[ownerParaIndex - 1] is WParagraph && (ow.ChildEntities[ownerParaIndex - 1] as WParagraph).Items.Count == 0)
                     {
                         ow.ChildEntities.RemoveAt(ownerParaIndex - 1);
+                        ownerParaIndex--;
                     }
                     if (ownerParaIndex + 1 < ow.ChildEntities.Count && ow.ChildEntities[ownerParaIndex + 1] is WParagraph && (ow.ChildEntities[ownerParaIndex + 1] as WParagraph).Items.Count == 0)
                     {
@@ -269,9 +270,9 @@ namespace DOCGEN.Klassen
             para.ChildEntities.Insert(index + 1, newBkmkStart);
 
             //Find the second bookmark and get the owner paragraph of the bookmark start 
-            Bookmark bookmark1 = document.Bookmarks.FindByName(bookmark2);
-            WParagraph para1 = bookmark1.BookmarkStart.OwnerParagraph;
-            index = para1.Items.IndexOf(bookmark1.BookmarkStart);//Get the index position of the start bookmark
+            Bookmark secondBookmark = document.Bookmarks.FindByName(bookmark2);
+            WParagraph para1 = secondBookmark.BookmarkStart.OwnerParagraph;
+            index = para1.Items.IndexOf(secondBookmark.BookmarkStart);//Get the index position of the start bookmark
 
             //Create new bookmark end and insert it before the start bookmark in the same paragraph
             BookmarkEnd newBkmkEnd = new BookmarkEnd(document, newBookmarkName);
@@ -372,7 +373,7 @@ namespace DOCGEN.Klassen
         public void Insert_Barcode(WordDocument document,clsDocData docData)
         {
            
-            VelriFen.EDOKA_Barcode barc = new VelriFen.EDOKA_Barcode();
+            VelriFen.BELTATRA_Barcode barc = new VelriFen.BELTATRA_Barcode();
            Image codeimage= barc.Get_LinerBarcode(Symbology.Code128, docData.Dokumentid.Substring(9,13), docData.Dokumentid.Substring(9, 13), "Below", "Arial", 8, 0);
 
             foreach (WSection section in document.Sections)
@@ -407,31 +408,7 @@ namespace DOCGEN.Klassen
         }
         public string DocToPDF(string dokument) 
         {
-            MemoryStream stream = new MemoryStream(Helper.EncodeExtensions.DecodeBase642ByteArray(dokument));
-
-            WordDocument document = new WordDocument(stream, FormatType.Word2013);
-            int i = 0;
-            
-            foreach(WSection section in document.Sections)
-            {
-                WordDocument newDocument = new WordDocument();
-                newDocument.Sections.Add(section.Clone());
-                FileStream stream1 = new FileStream(@"x:\T1.totm", System.IO.FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                newDocument.Save(stream1, FormatType.WordML);
-                document.Sections.RemoveAt(i);
-                FileStream stream2 = new FileStream(@"x:\T2.dotm", System.IO.FileMode.OpenOrCreate, FileAccess.ReadWrite);
-
-                document.Save(stream2, FormatType.WordML);
-                
-                newDocument.Close();
-                document.Close();
-                stream1.Close();
-                stream2.Close();
-                i++;
-            }
-            
-            
-            return "";
+            return new clsGetDoc("").Convert_Word_To_PDF(dokument);
         }
 
         public int GetPageNumber(string text, WordDocument wd)

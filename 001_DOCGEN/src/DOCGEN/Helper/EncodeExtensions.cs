@@ -1,0 +1,12 @@
+using System;
+
+namespace Helper
+{
+    public static class EncodeExtensions
+    {
+        public static byte[] DecodeBase642ByteArray(string base64)
+        {
+            return Convert.FromBase64String(base64);
+        }
+    }
+}

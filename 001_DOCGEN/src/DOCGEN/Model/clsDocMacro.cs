@@ -1,0 +1,8 @@
+namespace Model
+{
+    public class clsDocMacro
+    {
+        public string Name { get; set; } = "";
+        public string BookMark { get; set; } = "";
+    }
+}
