@@ -13,15 +13,24 @@ namespace Tests
         internal static readonly string Verbindung = Environment.GetEnvironmentVariable("EDOKA_CONNECTION")
             ?? "Host=localhost;Username=edoka;Password=edoka;Database=edoka";
 
-        internal static int Vorlage(byte[] inhalt, string dateityp, string extension)
+        internal static object Sql(string sql, params object[] werte)
         {
             using NpgsqlConnection conn = new NpgsqlConnection(Verbindung);
             conn.Open();
-            using NpgsqlCommand cmd = new NpgsqlCommand("insert into vorlage (inhalt, dateityp, extension) values ($1, $2, $3) returning nr", conn);
-            cmd.Parameters.Add(new NpgsqlParameter { Value = Convert.ToBase64String(inhalt) });
-            cmd.Parameters.Add(new NpgsqlParameter { Value = dateityp });
-            cmd.Parameters.Add(new NpgsqlParameter { Value = extension });
-            return (int)cmd.ExecuteScalar();
+            using NpgsqlCommand cmd = new NpgsqlCommand(sql, conn);
+            cmd.Parameters.AddRange(werte.Select(w => new NpgsqlParameter { Value = w }).ToArray());
+            return cmd.ExecuteScalar();
+        }
+
+        internal static int Vorlage(byte[] inhalt, string dateityp, string extension) =>
+            (int)Sql("insert into vorlage (inhalt, dateityp, extension) values ($1, $2, $3) returning nr", Convert.ToBase64String(inhalt), dateityp, extension);
+
+        // Ein in EDOKA gespeichertes Dokument aus der Testdatei, mit dem Dokumenttyp doktype ("" = keiner).
+        internal static string Gespeichert(string datei, string doktype)
+        {
+            byte[] inhalt = File.ReadAllBytes("Daten/" + datei);
+            return (string)Sql("insert into dokument (vorlage_nr, inhalt, doktype, extension) values ($1, $2, $3, $4) returning dokumentid",
+                Vorlage(inhalt, "DOCX", "docx"), Convert.ToBase64String(inhalt), doktype, Path.GetExtension(datei).TrimStart('.'));
         }
 
         // Legt mit DocGen.GenDoc ein Dokument der Word-Testvorlage an.
@@ -42,7 +51,7 @@ namespace Tests
         internal static string PdfText(string base64)
         {
             using var pdf = UglyToad.PdfPig.PdfDocument.Open(Convert.FromBase64String(base64));
-            return string.Join("\n", pdf.GetPages().Select(s => string.Join(" ", s.GetWords().Select(w => w.Text))));
+            return string.Join("\n", pdf.GetPages().SelectMany(s => s.GetWords().GroupBy(w => Math.Round(w.BoundingBox.Bottom)).Select(z => string.Join(" ", z.Select(w => w.Text)))));
         }
     }
 }

@@ -51,6 +51,10 @@ namespace Syncfusion.DocIO.DLS
             MemoryStream kopie = new MemoryStream();
             stream.CopyTo(kopie);
             Paket = WordprocessingDocument.Open(kopie, true);
+            if (Paket.MainDocumentPart?.Document?.Body == null)
+            {
+                throw new ArgumentException("Not a Word document.");
+            }
         }
 
         public FormatType ActualFormatType => Paket.DocumentType switch

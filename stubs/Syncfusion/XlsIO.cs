@@ -1,9 +1,14 @@
-// Stand-in for Syncfusion.XlsIO (ExcelEngine, IApplication, IWorkbook), a paid library that no registry serves:
-// opens real .xlsx/.xlsm files through DocumentFormat.OpenXml.
+// Stand-in for Syncfusion.XlsIO (ExcelEngine, IApplication, IWorkbook) and Syncfusion.ExcelToPdfConverter, paid
+// libraries that no registry serves: opens real .xlsx/.xlsm files through DocumentFormat.OpenXml. Laying out sheets
+// is a renderer's work, which is not rebuilt: the converter writes the cell texts row by row.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using Syncfusion.Pdf;
+using Syncfusion.XlsIO;
 
 namespace Syncfusion.XlsIO
 {
@@ -48,6 +53,10 @@ namespace Syncfusion.XlsIO
             MemoryStream kopie = new MemoryStream();
             stream.CopyTo(kopie);
             Arbeitsmappe mappe = new Arbeitsmappe(SpreadsheetDocument.Open(kopie, false));
+            if (mappe.Paket.WorkbookPart?.Workbook == null)
+            {
+                throw new ArgumentException("Not an Excel workbook.");
+            }
             Mappen.Add(mappe);
             return mappe;
         }
@@ -63,5 +72,36 @@ namespace Syncfusion.XlsIO
         }
 
         public ExcelVersion Version => ExcelVersion.Xlsx;
+    }
+}
+
+namespace Syncfusion.ExcelToPdfConverter
+{
+    public class ExcelToPdfConverter
+    {
+        private readonly Arbeitsmappe Mappe;
+
+        public ExcelToPdfConverter(IWorkbook workbook)
+        {
+            Mappe = (Arbeitsmappe)workbook;
+        }
+
+        // Je Blatt sein Name, dann die Zelltexte Zeile für Zeile.
+        public PdfDocument Convert()
+        {
+            WorkbookPart teil = Mappe.Paket.WorkbookPart;
+            SharedStringTable texte = teil.SharedStringTablePart?.SharedStringTable;
+            List<string> zeilen = new List<string>();
+            foreach (Sheet blatt in teil.Workbook.Sheets.Elements<Sheet>())
+            {
+                zeilen.Add(blatt.Name);
+                foreach (Row zeile in ((WorksheetPart)teil.GetPartById(blatt.Id)).Worksheet.Descendants<Row>())
+                {
+                    zeilen.Add(string.Join(" ", zeile.Elements<Cell>().Select(z => z.DataType?.Value == CellValues.SharedString
+                        ? texte.ElementAt(int.Parse(z.CellValue.Text)).InnerText : z.CellValue?.Text ?? z.InnerText)));
+                }
+            }
+            return new PdfDocument(zeilen);
+        }
     }
 }

@@ -60,10 +60,12 @@ namespace DOCGEN
         }
         public string Barcodetest(string  dokumentid)
         {
-            return "";
+            VelriFen.BELTATRA_Barcode barc = new VelriFen.BELTATRA_Barcode();
+            return barc.Get_LinerBarcodeAsBase64(Barcoded.Symbology.Code128, dokumentid.Substring(9, 13), dokumentid.Substring(9, 13), "Below", "Arial", 8, 0);
         }
         public string generate_pdf(string dokumentid) {
-            return "";
+            clsGetDoc getdoc = new clsGetDoc(connectionstring);
+            return getdoc.GetDocAsPDF(dokumentid).dokument;
         }
     }
 }

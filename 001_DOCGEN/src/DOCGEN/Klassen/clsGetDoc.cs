@@ -12,6 +12,7 @@ using Syncfusion.DocIO;
 using Syncfusion.DocIO.DLS;
 using Syncfusion.XlsIO;
 using Syncfusion.DocToPDFConverter;
+using Syncfusion.ExcelToPdfConverter;
 using Syncfusion.Pdf.Parsing;
 using System.Net.Http;
 using Syncfusion.Licensing;
@@ -105,6 +106,7 @@ namespace DOCGEN
             {
                 switch (dok.doktype.ToUpper().Substring(0, 1))
                 {
+                    case "W":
                     case "D":
                         dok.dokument = Convert_Word_To_PDF(dok.dokument.ToString());
                         return dok;
@@ -243,7 +245,22 @@ namespace DOCGEN
 
         private string Convert_Excel_To_PDF(string document)
         {
-            return "";
+            MemoryStream stream = new MemoryStream(Convert.FromBase64String(document));
+
+            //Loads an existing Excel workbook.
+            using (ExcelEngine excelEngine = new ExcelEngine())
+            {
+                IWorkbook workbook = excelEngine.Excel.Workbooks.Open(stream);
+
+                //Converts the workbook into PDF document
+                ExcelToPdfConverter converter = new ExcelToPdfConverter(workbook);
+                using (Syncfusion.Pdf.PdfDocument pdfDocument = converter.Convert())
+                {
+                    MemoryStream _stream = new MemoryStream();
+                    pdfDocument.Save(_stream);
+                    return Convert.ToBase64String(_stream.ToArray());
+                }
+            }
         }
     }
 }
