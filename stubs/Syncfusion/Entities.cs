@@ -29,14 +29,12 @@ namespace Syncfusion.DocIO.DLS
 
     public enum HorizontalOrigin
     {
-        Margin,
         Page
     }
 
     public enum VerticalOrigin
     {
-        Margin,
-        Page
+        Margin
     }
 
     public enum TextWrappingStyle
@@ -68,9 +66,8 @@ namespace Syncfusion.DocIO.DLS
 
         internal static Entity Wrap(OpenXmlElement element, WordDocument document) => element switch
         {
-            W.Document => new WSection(document),
             W.TableCell => new WTableCell(element, document),
-            W.Body or W.Footer or W.Header or W.SdtContentBlock => new WTextBody(element, document),
+            W.Body or W.SdtContentBlock => new WTextBody(element, document),
             W.TableRow => new WTableRow(element, document),
             W.Table => new WTable(element, document),
             W.SdtBlock => new BlockContentControl(element, document),
