@@ -31,6 +31,31 @@ namespace Tests
         }
 
         [Fact]
+        public void Datamatrix_ohne_Text_wird_gedreht()
+        {
+            var gerade = (System.Drawing.Bitmap)barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAscii, "4711", 5, 10, 0, "Right", "", "Arial", 10);
+            var gedreht = (System.Drawing.Bitmap)barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAscii, "4711", 5, 10, 90, "Right", "", "Arial", 10);
+            // Unten rechts endet die dunkle L-Linie; um 90° gedreht liegt dort die helle Ecke des Taktmusters.
+            Assert.Equal((0, 255), (gerade.GetPixel(59, 59).R, gedreht.GetPixel(59, 59).R));
+        }
+
+        [Fact]
+        public void Datamatrix_schmal_Text_links_und_rechts_ganz_neben_dem_Code()
+        {
+            // Unter 70 px ist das Bild Text + 10 + Code breit: der Text steht links ab 0, rechts 10 px nach dem Code.
+            int code = barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAscii, "4711", 2, 2, 0, "Right", "", "Arial", 10).Width;
+            var rechts = (System.Drawing.Bitmap)barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAscii, "4711", 2, 2, 0, "Right", "4711 MW", "Arial", 10);
+            var links = (System.Drawing.Bitmap)barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAscii, "4711", 2, 2, 0, "Left", "4711 MW", "Arial", 10);
+            for (int x = 0; x < rechts.Width - code - 10; x++)
+            {
+                for (int y = 0; y < rechts.Height; y++)
+                {
+                    Assert.Equal(links.GetPixel(x, y), rechts.GetPixel(code + 10 + x, y));
+                }
+            }
+        }
+
+        [Fact]
         public void Datamatrix_mit_Text_ist_breiter()
         {
             var ohne = barcode.Get_Datamatrix(DmtxScheme.DmtxSchemeAutoBest, "4711", 5, 10, 0, "Left", "", "Arial", 10);

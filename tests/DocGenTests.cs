@@ -81,6 +81,14 @@ namespace Tests
             Assert.Equal("Beilagen", absaetze[bank + 2]);
             Assert.Equal(2, word.MainDocumentPart.Document.Descendants<Drawing>().Count());
             Assert.Equal(2, word.MainDocumentPart.ImageParts.Count());
+
+            using MemoryStream ohneBank = new MemoryStream();
+            using (WordprocessingDocument neu = WordprocessingDocument.Create(ohneBank, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                neu.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Andere Bank")))));
+            }
+            string ohne = new DOCGEN.Klassen.SynFWord().Generate_Word(Convert.ToBase64String(ohneBank.ToArray()), new clsDocData { As_Faksimile = "True" });
+            Assert.Contains("Andere Bank", Edoka.Absaetze(Edoka.Word(ohne)));
         }
 
         [Fact]

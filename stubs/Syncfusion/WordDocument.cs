@@ -14,6 +14,7 @@ namespace Syncfusion.DocIO
 {
     public enum FormatType
     {
+        Automatic,
         Doc,
         Docx,
         Docm,
@@ -45,9 +46,13 @@ namespace Syncfusion.DocIO.DLS
             Open(stream, formatType);
         }
 
-        // Öffnet jede OOXML-Word-Datei, welcher FormatType auch übergeben wird; alles andere wirft.
+        // Öffnet jede OOXML-Word-Datei; alles andere wirft, wie auch FormatType.Doc (das binäre Word-Format, das der Stand-in nicht liest).
         public void Open(Stream stream, FormatType formatType)
         {
+            if (formatType == FormatType.Doc)
+            {
+                throw new NotSupportedException("Binary Word (.doc) is not supported.");
+            }
             MemoryStream kopie = new MemoryStream();
             stream.CopyTo(kopie);
             Paket = WordprocessingDocument.Open(kopie, true);
@@ -71,13 +76,15 @@ namespace Syncfusion.DocIO.DLS
 
         public BookmarkCollection Bookmarks => new BookmarkCollection(this);
 
+        // Alle Fundstellen; null, wenn es keine gibt.
         public TextSelection[] FindAll(string given, bool caseSensitive, bool wholeWord)
         {
             string muster = wholeWord ? @"\b" + Regex.Escape(given) + @"\b" : Regex.Escape(given);
             Regex regex = new Regex(muster, caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
-            return Body.Descendants<W.Paragraph>()
+            TextSelection[] treffer = Body.Descendants<W.Paragraph>()
                 .SelectMany(p => regex.Matches(Entity.TextVon(p)).Select(m => new TextSelection(new WParagraph(p, this), m.Index, m.Value)))
                 .ToArray();
+            return treffer.Length > 0 ? treffer : null;
         }
 
         private W.Settings Einstellungen

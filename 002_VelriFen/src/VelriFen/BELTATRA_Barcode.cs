@@ -63,7 +63,7 @@ namespace VelriFen
             
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, Iamge_.RawFormat);
+                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();
@@ -118,6 +118,10 @@ namespace VelriFen
                 
                 Iamge_ = DmxAdd.UpdateText(Iamge_,iFA,HrText,HrFontName,HrFontSize,Marigin, Rotation);
             }
+            else if (Rotation == 90 || Rotation == 180 || Rotation == 270)
+            {
+                Iamge_.RotateFlip((RotateFlipType)(Rotation / 90));
+            }
             
 
             return Iamge_;
@@ -128,7 +132,7 @@ namespace VelriFen
            System.Drawing.Image Iamge_ = Get_Datamatrix(Typ, InHalt, ModuleSize, Marigin, Rotation, TextPlacement, HrText, HrFontName, HrFontSize);
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, Iamge_.RawFormat);
+                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();
@@ -157,7 +161,7 @@ namespace VelriFen
             System.Drawing.Image Iamge_ = Get_QRCode(Typ, Inhalt);
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, Iamge_.RawFormat);
+                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();

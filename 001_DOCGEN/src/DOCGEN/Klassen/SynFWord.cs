@@ -21,7 +21,7 @@ namespace DOCGEN.Klassen
             string strdebug = "";
             MemoryStream stream = new MemoryStream(Helper.EncodeExtensions.DecodeBase642ByteArray(base64));
 
-            WordDocument document = new WordDocument(stream, FormatType.Doc);
+            WordDocument document = new WordDocument(stream, FormatType.Automatic);
             strdebug = document.ActualFormatType.ToString();
             FormatType formattype = document.ActualFormatType;
            
@@ -106,7 +106,7 @@ namespace DOCGEN.Klassen
 
             if (docdata.As_Faksimile == "True")
             {
-                TextSelection[] selections = document.FindAll("Beispiel Regionalbank", false, true);
+                TextSelection[] selections = document.FindAll("Beispiel Regionalbank", false, true) ?? new TextSelection[0];
 
                 foreach (TextSelection selection in selections)
                 {

@@ -71,7 +71,7 @@ namespace DatamatrixNF
                 case (0):
                     g.FillRectangle(backBrush, 0, 0, w, h);
                     g.DrawImage(barcode, new Point(0, 0));
-                    w = barcode.Width + 20;
+                    w = barcode.Width + 10;
                     h = (barcode.Height - (int)size.Height) - margin;
                     Point mtpt = new Point(w, h);
                     g.DrawString(text, ft, textBrush, mtpt);
@@ -79,7 +79,7 @@ namespace DatamatrixNF
                 case (1):
                     g.FillRectangle(backBrush, 0, 0, w, h);
                     g.DrawImage(barcode, new Point(w - barcode.Width - margin, 0));
-                    w = margin + 20;
+                    w = Math.Min(margin + 20, w - barcode.Width - Convert.ToInt32(size.Width) - 10);
                     h = (barcode.Height - (int)size.Height) - margin;
                     Point mbpt = new Point(w, h);
                     g.DrawString(text, ft, textBrush, mbpt);
