@@ -25,13 +25,13 @@ namespace VelriFen
         /// <returns>Barcode Image </returns>
         public Image Get_LinerBarcode(Symbology Typ,string Inhalt,string HrText,string HrPosition,string HrFont,int HrSize,int Rotation)
         {
-            LinearBarcode Iamge_ = new LinearBarcode(Inhalt, Typ);
+            LinearBarcode barcode = new LinearBarcode(Inhalt, Typ);
 
             if (HrText != "")
             {
-                Iamge_.Encoder.HumanReadableValue = HrText;
-                Iamge_.Encoder.SetHumanReadablePosition(HrPosition);
-                Iamge_.Encoder.SetHumanReadableFont(HrFont, HrSize); 
+                barcode.Encoder.HumanReadableValue = HrText;
+                barcode.Encoder.SetHumanReadablePosition(HrPosition);
+                barcode.Encoder.SetHumanReadableFont(HrFont, HrSize); 
             }
 
             switch (Rotation)
@@ -40,34 +40,34 @@ namespace VelriFen
                    
                     break;
                 case 90:
-                    Iamge_.Rotate(Iamge_.Image, Rotation);
+                    barcode.Rotate(barcode.Image, Rotation);
                     
                     break;
                 case 180:
-                    Iamge_.Rotate(Iamge_.Image, Rotation);
+                    barcode.Rotate(barcode.Image, Rotation);
                     
                     break;
                 case 270:
-                    Iamge_.Rotate(Iamge_.Image, Rotation);
+                    barcode.Rotate(barcode.Image, Rotation);
                     
                     break;
             }
-            return Iamge_.Image;
+            return barcode.Image;
             
         }
 
         public string Get_LinerBarcodeAsBase64(Symbology Typ, string Inhalt, string HrText, string HrPosition, string HrFont, int HrSize, int Rotation)
         {
-            System.Drawing.Image Iamge_ = Get_LinerBarcode(Typ, Inhalt, HrText, HrPosition, HrFont, HrSize, Rotation);
+            System.Drawing.Image image = Get_LinerBarcode(Typ, Inhalt, HrText, HrPosition, HrFont, HrSize, Rotation);
             
             
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();
-                Iamge_.Dispose();
+                image.Dispose();
                 return base64;
             }
         }
@@ -77,28 +77,28 @@ namespace VelriFen
         /// Gibt einen Datamatrix Barcode zurück
         /// </summary>
         /// <param name="Typ">  DmtxSchemeAscii | DmtxSchemeC40 | DmtxSchemeText | DmtxSchemeX12 | DmtxSchemeEdifact | DmtxSchemeBase256 | DmtxSchemeAnsiX12 | DmtxSchemeAutoBest | DmtxSchemeAutoFast</param>
-        /// <param name="InHalt">Inhalt zur Codierung</param>
+        /// <param name="Inhalt">Inhalt zur Codierung</param>
         /// <param name="ModuleSize">Modulgrösse in Pixel</param>
-        /// <param name="Marigin">Leeraum</param>
+        /// <param name="Margin">Leeraum</param>
         /// <param name="Rotation">Drehung</param>
         /// <param name="TextPlacement">Textposition Left Right</param>
         /// <param name="HrText">Anzeigetext</param>
         /// <param name="HrFontName">Schriftname</param>
         /// <param name="HrFontSize">Schriftgrössee</param>
         /// <returns>Barcode Image </returns>
-        public Image Get_Datamatrix(DmtxScheme Typ, string InHalt,int ModuleSize,int Marigin,int Rotation,string TextPlacement,string HrText ,string HrFontName,int HrFontSize)
+        public Image Get_Datamatrix(DmtxScheme Typ, string Inhalt,int ModuleSize,int Margin,int Rotation,string TextPlacement,string HrText ,string HrFontName,int HrFontSize)
         {
             DmtxImageEncoder encoder = new DmtxImageEncoder();
             DmtxImageEncoderOptions options = new DmtxImageEncoderOptions();
             options.ModuleSize = ModuleSize;
-            options.MarginSize = Marigin;
+            options.MarginSize = Margin;
             options.BackColor = System.Drawing.Color.White;
             options.ForeColor = System.Drawing.Color.Black;
 
 
 
             options.Scheme = Typ;
-            System.Drawing.Bitmap Iamge_ = encoder.EncodeImage(InHalt, options);
+            System.Drawing.Bitmap image = encoder.EncodeImage(Inhalt, options);
 
 
 
@@ -106,37 +106,37 @@ namespace VelriFen
             {
                 
                 DatamatrixNF.DatamatrixTextAddtion DmxAdd = new DatamatrixNF.DatamatrixTextAddtion();
-                int iFA = 0;
+                int format = 0;
                 
                 if (TextPlacement == "Right")
                 {
-                    iFA = 0;
+                    format = 0;
                 }else
                 {
-                    iFA = 1;
+                    format = 1;
                 }
                 
-                Iamge_ = DmxAdd.UpdateText(Iamge_,iFA,HrText,HrFontName,HrFontSize,Marigin, Rotation);
+                image = DmxAdd.UpdateText(image,format,HrText,HrFontName,HrFontSize,Margin, Rotation);
             }
             else if (Rotation == 90 || Rotation == 180 || Rotation == 270)
             {
-                Iamge_.RotateFlip((RotateFlipType)(Rotation / 90));
+                image.RotateFlip((RotateFlipType)(Rotation / 90));
             }
             
 
-            return Iamge_;
+            return image;
         }
 
-        public string Get_DatamatrixAsBase64(DmtxScheme Typ, string InHalt, int ModuleSize, int Marigin, int Rotation, string TextPlacement, string HrText, string HrFontName, int HrFontSize)
+        public string Get_DatamatrixAsBase64(DmtxScheme Typ, string Inhalt, int ModuleSize, int Margin, int Rotation, string TextPlacement, string HrText, string HrFontName, int HrFontSize)
         {
-           System.Drawing.Image Iamge_ = Get_Datamatrix(Typ, InHalt, ModuleSize, Marigin, Rotation, TextPlacement, HrText, HrFontName, HrFontSize);
+           System.Drawing.Image image = Get_Datamatrix(Typ, Inhalt, ModuleSize, Margin, Rotation, TextPlacement, HrText, HrFontName, HrFontSize);
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();
-                Iamge_.Dispose();
+                image.Dispose();
                 return base64;
             }
         }
@@ -151,21 +151,21 @@ namespace VelriFen
         /// <returns>Barcode Image </returns>
         public Image Get_QRCode(string Typ, string Inhalt)
         {
-            Barcoded.qr.qrcode Iamge_ = new Barcoded.qr.qrcode(Typ, Inhalt);
+            Barcoded.qr.qrcode barcode = new Barcoded.qr.qrcode(Typ, Inhalt);
 
-            return Iamge_.RenderCode();
+            return barcode.RenderCode();
         }
 
         public string Get_QRCodeAsBase64(string Typ, string Inhalt)
         {
-            System.Drawing.Image Iamge_ = Get_QRCode(Typ, Inhalt);
+            System.Drawing.Image image = Get_QRCode(Typ, Inhalt);
             using (MemoryStream ms = new MemoryStream())
             {
-                Iamge_.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                 byte[] imageBytes = ms.ToArray();
                 string base64 = Convert.ToBase64String(imageBytes);
                 ms.Dispose();
-                Iamge_.Dispose();
+                image.Dispose();
                 return base64;
             }
         }
