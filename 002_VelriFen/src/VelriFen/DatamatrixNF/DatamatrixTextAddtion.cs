@@ -16,15 +16,10 @@ namespace DatamatrixNF
 
         public Bitmap UpdateText(Bitmap img, int format, string text, string fontname, int fontsize, int margin, int rotation)
         {
-            Color fc = Color.Black;
-            Color bc = Color.White;
-
-            string f = fontname;
-            int fs = fontsize;
             int h = 0;
             int w = 0;
 
-            Font ft = new Font(f, fs);
+            Font ft = new Font(fontname, fontsize);
 
             Bitmap bmp = new Bitmap(400, 400);
             Bitmap barcode = img;
@@ -63,8 +58,8 @@ namespace DatamatrixNF
             h = barcode.Height;
             Bitmap tempImage = new Bitmap(w, h);
             Graphics g = Graphics.FromImage(tempImage);
-            SolidBrush textBrush = new SolidBrush(fc);
-            SolidBrush backBrush = new SolidBrush(bc);
+            SolidBrush textBrush = new SolidBrush(FontColor);
+            SolidBrush backBrush = new SolidBrush(BackColor);
 
             switch (format)
             {
@@ -86,7 +81,7 @@ namespace DatamatrixNF
                     break;
                 case (2):
                     g.FillRectangle(backBrush, 0, 0, w, h);
-                    PointF mtp = new PointF(barcode.Width + 10, h - size.Height - 0);
+                    PointF mtp = new PointF(barcode.Width + 10, h - size.Height);
                     g.DrawString(text, ft, textBrush, mtp);
                     g.DrawImage(barcode, new Point(0, 0));
                     tempImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
@@ -96,13 +91,12 @@ namespace DatamatrixNF
                     format1.Alignment = StringAlignment.Far;
                     format1.LineAlignment = StringAlignment.Near;
                     g.FillRectangle(backBrush, 0, 0, w, h);
-                    PointF mbp = new PointF(w - barcode.Width - 10, h - size.Height - 0);
+                    PointF mbp = new PointF(w - barcode.Width - 10, h - size.Height);
                     g.DrawString(text, ft, textBrush, mbp, format1);
                     g.DrawImage(barcode, new Point((w - barcode.Width), 0));
                     tempImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     break;
             }
-            barcode = null;
             switch (rotation)
             {
                 case 90:
