@@ -1,8 +1,8 @@
 namespace DOCGEN.Klassen
 {
-    internal class SyndFExcel
+    internal class SynFExcel
     {
-        public SyndFExcel()
+        public SynFExcel()
 
         {
         }
