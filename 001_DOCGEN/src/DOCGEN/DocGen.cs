@@ -39,7 +39,6 @@ namespace DOCGEN
         }
         public DocGen(string Connectionstring) {
            this.connectionstring = Connectionstring;
-            this.DocData = DocData;
             db.connectionstring = connectionstring;
             Lic();
         }
