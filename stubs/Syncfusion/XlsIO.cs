@@ -12,11 +12,6 @@ using Syncfusion.XlsIO;
 
 namespace Syncfusion.XlsIO
 {
-    public enum ExcelVersion
-    {
-        Xlsx
-    }
-
     public interface IApplication
     {
         IWorkbooks Workbooks { get; }
@@ -29,7 +24,6 @@ namespace Syncfusion.XlsIO
 
     public interface IWorkbook
     {
-        ExcelVersion Version { get; }
     }
 
     public class ExcelEngine : IDisposable
@@ -70,8 +64,6 @@ namespace Syncfusion.XlsIO
         {
             Paket = paket;
         }
-
-        public ExcelVersion Version => ExcelVersion.Xlsx;
     }
 }
 

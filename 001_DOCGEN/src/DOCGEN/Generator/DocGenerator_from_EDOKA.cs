@@ -19,18 +19,12 @@ namespace DOCGEN.Generator
 
         public clsdok Generate_Doc_EDOKA(string dokumentid, ref clsDocData docdata)
         {
-         
-            string filetype = "";
-           
             EDOKA_DB db = new EDOKA_DB(connectionstring);
-            DataTable dt = new DataTable();
-            DataTable dt1 = new DataTable();
 
-   
-            dt = db.Get_Vorlage_By_DokumentID(dokumentid);
+            DataTable dt = db.Get_Vorlage_By_DokumentID(dokumentid);
             db.dsdaten.Tables.Clear();
-            dt1 = db.Get_ApplicationType_from_Vorlage(Convert.ToInt32(dt.Rows[0]["nr"].ToString()));
-            filetype = dt1.Rows[0][0].ToString();
+            DataTable dt1 = db.Get_ApplicationType_from_Vorlage(Convert.ToInt32(dt.Rows[0]["nr"].ToString()));
+            string filetype = dt1.Rows[0][0].ToString();
            
             switch (filetype.ToUpper())
             {
@@ -86,7 +80,6 @@ namespace DOCGEN.Generator
                 value.Value = row["xvalue"].ToString();
                 listvalues.Add(value);
             }
-           clsDocValue dv = new clsDocValue();
 
             //Makros
             docdata.DocValues = listvalues;

@@ -18,11 +18,9 @@ namespace DOCGEN.Klassen
     {
         public string Generate_Word(string base64, clsDocData docdata)
         {
-            string strdebug = "";
             MemoryStream stream = new MemoryStream(Helper.EncodeExtensions.DecodeBase642ByteArray(base64));
 
             WordDocument document = new WordDocument(stream, FormatType.Automatic);
-            strdebug = document.ActualFormatType.ToString();
             FormatType formattype = document.ActualFormatType;
            
 
@@ -184,9 +182,7 @@ namespace DOCGEN.Klassen
             if (docdata.Result_as_PDF == "True" )
             {
                 clsGetDoc g = new clsGetDoc("");
-                string pdafelike = "";
-                pdafelike =     g.Convert_Word_To_PDF(Convert.ToBase64String(b));
-                return pdafelike;
+                return g.Convert_Word_To_PDF(Convert.ToBase64String(b));
             }
             else
                 return System.Convert.ToBase64String(b);
@@ -343,7 +339,7 @@ namespace DOCGEN.Klassen
         public Image resizeImage(Image imgToResize, Size size)
         {
 
-            return (Image)(new Bitmap(imgToResize, size));
+            return new Bitmap(imgToResize, size);
 
         }
 

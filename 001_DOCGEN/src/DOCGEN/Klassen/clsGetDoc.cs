@@ -132,8 +132,7 @@ namespace DOCGEN
         public clsdok GetDoc(string Docid)
         {
             EDOKA_DB db = new EDOKA_DB(connectionstring);
-            clsdok dok = new clsdok("", "", "");
-            dok = db.GetDocumentAsBase64(Docid);
+            clsdok dok = db.GetDocumentAsBase64(Docid);
             if (dok.doktype == "")
             {
                 dok.doktype = Get_FileType(dok.dokument);
@@ -159,8 +158,6 @@ namespace DOCGEN
             try
             {
                 document.Open(stream, FormatType.Word2013);
-                string c = "";
-                c = document.ActualFormatType.ToString();
                 return true;
             }
             catch
@@ -181,9 +178,7 @@ namespace DOCGEN
             IWorkbook workbook;
             try
             {
-                string c = "";
                 workbook = application.Workbooks.Open(stream);
-                c = workbook.Version.ToString();
                 return true;
             }
             catch
